@@ -64,10 +64,10 @@ namespace LorreRex
             // If the directory is missing, no logs are written and the exit code is 0.
             if (Directory.Exists(directory))
             {
-                string logfile=directory+"\\IRASDirectSubmit.log";
-                string debugfile = directory + "\\IRASDirectSubmitDebug.log";
-                string passlistfile = directory + "\\IRASDirectSubmitPassList.log";
-                string faillistfile = directory + "\\IRASDirectSubmitFailList.log";
+                string logfile=Path.Combine(directory, ConstValues.LogFileName);
+                string debugfile = Path.Combine(directory, ConstValues.DebugFileName);
+                string passlistfile = Path.Combine(directory, ConstValues.PassListName);
+                string faillistfile = Path.Combine(directory, ConstValues.FailListName);
 
                 // The four log files are created fresh in the directory on each run, replacing
                 // earlier contents. They must be open before the first WriteAllLog.
@@ -108,7 +108,7 @@ namespace LorreRex
                 if (recordtype == "CurIR8A" || recordtype == "SupIR8A" || recordtype == "IR8S"
                    || recordtype == "A8A" || recordtype == "A8B")
                 {
-                    string irasfilepath = directory+"\\"+sourcefile;
+                    string irasfilepath = Path.Combine(directory, sourcefile);
 
                     if (!File.Exists(irasfilepath))
                     {
@@ -131,8 +131,7 @@ namespace LorreRex
                
                 DateTime dtend = DateTime.Now;
                 TimeSpan duration = dtend - dtstart;
-                // TimeSpan.Minutes drops whole hours, so a run of 1 h 2 min is logged as 2 min.
-                WriteAllLog("Total Time Taken                  : " + duration.Minutes + " min " + duration.Seconds + " sec " + duration.Milliseconds + " msec ");
+                WriteAllLog("Total Time Taken                  : " + (int)duration.TotalMinutes + " min " + duration.Seconds + " sec " + duration.Milliseconds + " msec ");
                 WriteAllLog("");
  
                 // Flushing and closing happen only on this normal path. An exception thrown
@@ -336,7 +335,7 @@ namespace LorreRex
                WriteDebugLog("");
                DateTime dtend = DateTime.Now;
                TimeSpan duration = dtend - dtstart;
-               WriteDebugLog("Time Taken          : " + duration.Minutes + " min " + duration.Seconds + " sec " + duration.Milliseconds + " msec ");
+               WriteDebugLog("Time Taken          : " + (int)duration.TotalMinutes + " min " + duration.Seconds + " sec " + duration.Milliseconds + " msec ");
                WriteDebugLog("");
 
             }
