@@ -754,6 +754,11 @@ namespace LorreRex
             {
               url = "https://apiservices.iras.gov.sg/iras/prod/AISubmission/submit";
             }
+            // IRAS_API_URL, when set, replaces the address picked above.
+            if (!string.IsNullOrEmpty(Environment.GetEnvironmentVariable("IRAS_API_URL")))
+            {
+              url = Environment.GetEnvironmentVariable("IRAS_API_URL");
+            }
 
              // create request and set the method, header and header     
             try
