@@ -35,13 +35,18 @@ namespace IrasStub
             listener.Start();
             new Thread(() =>
             {
-                try
+                while (true)
                 {
-                    while (true)
-                        Handle(listener.GetContext());
-                }
-                catch (Exception) when (!listener.IsListening)
-                {
+                    HttpListenerContext context;
+                    try
+                    {
+                        context = listener.GetContext();
+                    }
+                    catch (Exception)
+                    {
+                        return; // the listener was stopped
+                    }
+                    Handle(context);
                 }
             }) { IsBackground = true }.Start();
             return listener;
