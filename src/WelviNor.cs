@@ -755,9 +755,10 @@ namespace LorreRex
               url = "https://apiservices.iras.gov.sg/iras/prod/AISubmission/submit";
             }
             // IRAS_API_URL, when set, replaces the address picked above.
-            if (!string.IsNullOrEmpty(Environment.GetEnvironmentVariable("IRAS_API_URL")))
+            string urlsetting = Environment.GetEnvironmentVariable("IRAS_API_URL");
+            if (!string.IsNullOrEmpty(urlsetting))
             {
-              url = Environment.GetEnvironmentVariable("IRAS_API_URL");
+              url = urlsetting;
             }
 
              // create request and set the method, header and header     
