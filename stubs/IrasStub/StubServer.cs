@@ -103,7 +103,8 @@ namespace IrasStub
                 bool hasTrailer = form == "ir8a" || form == "a8b";
                 string[] details = lines.Skip(1).Take(lines.Length - (hasTrailer ? 2 : 1)).ToArray();
                 count = details.Length;
-                if (!lines[0].StartsWith("0") || !Field(lines[0], 3, 6).All(char.IsDigit) || Field(lines[0], 3, 6).Length != 4)
+                string basisYear = Field(lines[0], 3, 6);
+                if (!lines[0].StartsWith("0") || !basisYear.All(char.IsDigit) || basisYear.Length != 4)
                     Add(errors, "0", "1", "Header must start with 0 and hold a four-digit basis year at 3-6");
                 if (count > 800)
                     Add(errors, "0", "1", "More than 800 detail records");
@@ -116,7 +117,8 @@ namespace IrasStub
                         Add(errors, "1", (i + 2).ToString(), "Detail must start with 1 and hold an ID at 3-14");
                     else if (!ids.Add(id))
                         Add(warnings, "1", (i + 2).ToString(), "ID " + id + " is already on an earlier record");
-                    total += Amount(Field(details[i], 263, 271));
+                    if (form == "ir8a")
+                        total += Amount(Field(details[i], 263, 271));
                 }
                 if (hasTrailer)
                 {
