@@ -802,8 +802,11 @@ namespace LorreRex
                     // The error body is read as UTF-8 for logging only.
                     System.IO.Stream responseStream = ex.Response.GetResponseStream();
 
-                    System.IO.StreamReader reader = new System.IO.StreamReader(responseStream, System.Text.Encoding.UTF8);
-                    WriteAllLog("Response error received : " + reader.ReadToEnd());
+                    using (ex.Response)
+                    using (System.IO.StreamReader reader = new System.IO.StreamReader(responseStream, System.Text.Encoding.UTF8))
+                    {
+                        WriteAllLog("Response error received : " + reader.ReadToEnd());
+                    }
                 }
 
             }
