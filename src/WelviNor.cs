@@ -380,7 +380,7 @@ namespace LorreRex
             string tempdata = "";
 
             //Read Input files. 
-            StreamReader inputStream = new StreamReader(orgsourcefile);
+            using StreamReader inputStream = new StreamReader(orgsourcefile);
             recorddata = inputStream.ReadLine();
 
             resultdata = recorddata;
