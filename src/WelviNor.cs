@@ -70,11 +70,12 @@ namespace LorreRex
                 string faillistfile = Path.Combine(directory, ConstValues.FailListName);
 
                 // The four log files are created fresh in the directory on each run, replacing
-                // earlier contents. They must be open before the first WriteAllLog.
-                logStream = new StreamWriter(logfile);
-                debugStream = new StreamWriter(debugfile);
-                passListStream = new StreamWriter(passlistfile);
-                failListStream = new StreamWriter(faillistfile);
+                // earlier contents. They must be open before the first WriteAllLog. Each line is
+                // flushed as it is written, so an exception does not lose what was logged before it.
+                logStream = new StreamWriter(logfile) { AutoFlush = true };
+                debugStream = new StreamWriter(debugfile) { AutoFlush = true };
+                passListStream = new StreamWriter(passlistfile) { AutoFlush = true };
+                failListStream = new StreamWriter(faillistfile) { AutoFlush = true };
                 
                 WriteAllLog("");
                 WriteAllLog("************************************************");
@@ -134,8 +135,7 @@ namespace LorreRex
                 WriteAllLog("Total Time Taken                  : " + (int)duration.TotalMinutes + " min " + duration.Seconds + " sec " + duration.Milliseconds + " msec ");
                 WriteAllLog("");
  
-                // Flushing and closing happen only on this normal path. An exception thrown
-                // earlier leaves buffered log lines unwritten.
+                // Closing happens only on this normal path.
                 logStream.Flush();
                 logStream.Close();
 
