@@ -308,6 +308,7 @@ namespace LorreRex
                             failListStream.WriteLine(regid);
                         }
                         totalbatchfailed++;
+                        totalrecordfailed += irasfile.PersonList.Count;
                     }
 
                }
