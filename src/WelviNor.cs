@@ -861,13 +861,16 @@ namespace LorreRex
        public static Int32 GetWarnErrorPersonCount(List<WarnErrorOutput> output, Int32 totalPerCount)
        {
            Int32 count = 0;
+           HashSet<string> records = new HashSet<string>();
            if (output.Count != 0)
            {
                foreach (WarnErrorOutput error in output)
                {
                    if (error.recordType == "1")
                    {
-                       count = count + 1;
+                       // Several entries can name the same record; it is counted once.
+                       if (records.Add(error.recordIdentifier))
+                           count = count + 1;
                    }
                    else
                    {

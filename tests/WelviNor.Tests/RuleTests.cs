@@ -20,10 +20,11 @@ namespace LorreRex.Tests
         [Fact]
         public void DetailListingsCountOnePersonEachAndOtherRecordsTheWholeBatch()
         {
-            WarnErrorOutput detail = new WarnErrorOutput { recordType = ConstValues.WEDetail };
+            WarnErrorOutput detail = new WarnErrorOutput { recordType = ConstValues.WEDetail, recordIdentifier = "2" };
+            WarnErrorOutput other = new WarnErrorOutput { recordType = ConstValues.WEDetail, recordIdentifier = "3" };
             WarnErrorOutput trailer = new WarnErrorOutput { recordType = ConstValues.WETrailer };
 
-            Assert.Equal(2, WelviNor.GetWarnErrorPersonCount(new List<WarnErrorOutput> { detail, detail }, 5));
+            Assert.Equal(2, WelviNor.GetWarnErrorPersonCount(new List<WarnErrorOutput> { detail, other }, 5));
             Assert.Equal(5, WelviNor.GetWarnErrorPersonCount(new List<WarnErrorOutput> { detail, trailer }, 5));
             Assert.Equal(0, WelviNor.GetWarnErrorPersonCount(new List<WarnErrorOutput>(), 5));
         }
