@@ -56,9 +56,9 @@ namespace LorreRex
             useridtype = args[4];
             clientid = args[5];
             secretkey = args[6];
-            validateonly = (args[7] == "1") ? true : false;
-            bypass = (args[8] == "1") ? true : false;
-            debugmode = (args[9] == "1") ? true : false;
+            validateonly = args[7] == "1";
+            bypass = args[8] == "1";
+            debugmode = args[9] == "1";
           
 
             // If the directory is missing, no logs are written and the exit code is 0.
@@ -120,7 +120,7 @@ namespace LorreRex
                     {
                         // The exit code is the number of persons passed, so 0 means either nothing
                         // passed or nothing was run.
-                        errlevel=(ProcessIRAS(irasfilepath, recordtype, userid, useridtype, clientid, secretkey, validateonly, bypass, debugmode));
+                        errlevel=ProcessIRAS(irasfilepath, recordtype, userid, useridtype, clientid, secretkey, validateonly, bypass, debugmode);
                         
                     }
                 }
@@ -408,7 +408,7 @@ namespace LorreRex
                     //ConstuctIRASTrailer will update the trailer record and the calculation of number of record and income
                     if (recordtype == "CurIR8A" || recordtype == "SupIR8A" || recordtype == "A8B")
                     {
-                        string trailer = (irasdata).ConstuctIRASTrailer(recordtype, recorddata, noofrecord);
+                        string trailer = irasdata.ConstuctIRASTrailer(recordtype, recorddata, noofrecord);
                         outputlines.Add(trailer);
                     }
 
@@ -454,7 +454,7 @@ namespace LorreRex
                         // Snapshot of the totals and person list that match jsondata. If a later
                         // record pushes the batch over a limit, this copy is what gets submitted.
                         // The live irasdata has already absorbed that record's amounts.
-                        irasdatatemp = (IRASFile)irasdata.DeepCopy();
+                        irasdatatemp = irasdata.DeepCopy();
                     }
                     else
                     {
