@@ -12,18 +12,13 @@ namespace LorreRex
         /// </summary>
         public static string GenerateJsonRequest(InputParameter InputPara)
         {
-            string result = "";
-            result = Newtonsoft.Json.JsonConvert.SerializeObject(InputPara, Newtonsoft.Json.Formatting.Indented);
-            return result;
+            return Newtonsoft.Json.JsonConvert.SerializeObject(InputPara, Newtonsoft.Json.Formatting.Indented);
         }
         public static string FormatData(int Length, double Amount)
         {
             // Pads on the right with spaces to the given width; a longer value is never cut, so
             // the result can exceed Length.
-            string result = Amount.ToString().PadRight(Length);
-
-
-            return result;
+            return Amount.ToString().PadRight(Length);
         }
         /// <summary>
         /// Reverses EncodeAmount: the last character carries both the final digit and the sign,
@@ -94,11 +89,8 @@ namespace LorreRex
         }
         public static int GetJsonStrSize(string jsonStr)
         {
-            int size = 0;
             // Get the amount of bytes used by the string
-            size = jsonStr.Length * sizeof(Char);
-
-            return size;
+            return jsonStr.Length * sizeof(Char);
         }
 
         public static string ReplaceAt(this string str, int index, int length, string replace)
@@ -112,7 +104,6 @@ namespace LorreRex
         /// </summary>
         public static string FormatDobuleToCurrency(double amount, int noofdecimal)
         {
-            string returnstr = "";
             if (noofdecimal != 0)
             {
                 for (int i = 0; i < noofdecimal; i++)
@@ -120,8 +111,7 @@ namespace LorreRex
                     amount = amount / 10;
                 }
             }
-            returnstr = string.Format("{0:C" + noofdecimal + "}", amount);
-            return returnstr;
+            return string.Format("{0:C" + noofdecimal + "}", amount);
         }
     }
 

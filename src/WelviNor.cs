@@ -222,8 +222,7 @@ namespace LorreRex
                         {
                             foreach (string personno in irasfile.PersonList)
                             {
-                                string regid = personno;
-                                passListStream.WriteLine(regid);
+                                passListStream.WriteLine(personno);
                                 errlevel++;
                             }
                             DisplayTrailerInfo(recordtype, irasfile);
@@ -238,8 +237,7 @@ namespace LorreRex
                      
                             foreach (string personno in irasfile.PersonList)
                             {
-                                string regid = personno;
-                                failListStream.WriteLine(regid);
+                                failListStream.WriteLine(personno);
                             }
 
                             // A top-level msgError is counted as one warning, and every person in
@@ -304,8 +302,7 @@ namespace LorreRex
                         //Invalid Response failed the records
                         foreach (string personno in irasfile.PersonList)
                         {
-                            string regid = personno;
-                            failListStream.WriteLine(regid);
+                            failListStream.WriteLine(personno);
                         }
                         totalbatchfailed++;
                         totalrecordfailed += irasfile.PersonList.Count;
@@ -317,8 +314,7 @@ namespace LorreRex
                    //Response Invalid
                    foreach (string personno in irasfile.PersonList)
                    {
-                        string regid = personno;
-                        failListStream.WriteLine(regid);
+                        failListStream.WriteLine(personno);
                    }
                    totalbatchfailed++;
 
@@ -601,7 +597,6 @@ namespace LorreRex
          */
         public static String ConstuctIRASTrailer(this IRASFile irastrailer, String recordtype, String line, Int32 noofrecord)
         {
-            string trailer = "";
             StringBuilder bufTrailer = new StringBuilder();
 
             switch (recordtype)
@@ -724,8 +719,7 @@ namespace LorreRex
                     
                     break;
             }
-            trailer = bufTrailer.ToString();
-            return trailer;
+            return bufTrailer.ToString();
         }
 
 
