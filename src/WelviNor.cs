@@ -218,7 +218,7 @@ namespace LorreRex
                         // Only status "200" counts as a pass. Every person in the batch goes to
                         // the pass list, and each one adds 1 to the return value. For example, two
                         // passing batches of 800 and 120 give 920.
-                        if (responsepara.statusCode == "200")
+                        if (responsepara.statusCode == ConstValues.STATUS_OK)
                         {
                             foreach (string personno in irasfile.PersonList)
                             {
@@ -436,7 +436,7 @@ namespace LorreRex
 
 
                     //Validation of the json format is doing before request to IRAS
-                    if (noofrecord <= 800 && (ComFunction.GetJsonStrSize(jsondatatemp) <= 8388608))
+                    if (noofrecord <= ConstValues.MaxRecord && (ComFunction.GetJsonStrSize(jsondatatemp) <= ConstValues.MaxDataSize))
                     {
                         if (recordtype == "CurIR8A" || recordtype == "SupIR8A" || recordtype == "A8B")
                         {
@@ -623,7 +623,7 @@ namespace LorreRex
 
                     // Each Insert index equals the builder's current length, so every Insert
                     // behaves as an append. Getting an index wrong would shift every later field.
-                    bufTrailer.Append("2");                                                                                       //Pos   1
+                    bufTrailer.Append(ConstValues.WETrailer);                                                                     //Pos   1
                     // The count is left-aligned in 6 characters. A count above 999999 would widen
                     // the field and shift all later positions.
                     bufTrailer.Append(irastrailer.NoOfRecord.ToString().PadRight(6));                                             //Pos   2-7
@@ -685,7 +685,7 @@ namespace LorreRex
                     irastrailer.A8BTotalGainESOPBefAmt = irastrailer.A8BTotalGainESOPBefAmt + ComFunction.DecodeAmount(line.Substring(9104, 11));
                   
 
-                    bufTrailer.Append("2");                                                                                       //Pos   1
+                    bufTrailer.Append(ConstValues.WETrailer);                                                                     //Pos   1
                     bufTrailer.Append(irastrailer.NoOfRecord.ToString().PadRight(6));                                             //Pos   2-7
                     bufTrailer.Insert(7, ComFunction.EncodeAmount(14, irastrailer.A8BSecANotQuaExemESOPAftAmt));                 //Pos   8-21
                     bufTrailer.Insert(21, ComFunction.EncodeAmount(14, irastrailer.A8BSecANotQuaExemESOPBefAmt));                //Pos  22-35
@@ -860,7 +860,7 @@ namespace LorreRex
            {
                foreach (WarnErrorOutput error in output)
                {
-                   if (error.recordType == "1")
+                   if (error.recordType == ConstValues.WEDetail)
                    {
                        // Several entries can name the same record; it is counted once.
                        if (records.Add(error.recordIdentifier))
