@@ -102,7 +102,7 @@ namespace LorreRex
                 WriteDebugLog("User ID              : " + userid);
                 WriteDebugLog("User ID Type         : " + useridtype);
                 if(debugmode)
-                    WriteDebugLog("Posting URL         : https://apisandbox.iras.gov.sg/iras/sb/AISubmission/submit");
+                    WriteDebugLog("Posting URL         : " + ConstValues.APIURLSANDBOX);
                 WriteDebugLog("");
 
 
@@ -743,11 +743,11 @@ namespace LorreRex
             // with debugmode off sends real submissions unless validateonly is set.
             if (debugmode)
             {
-              url = "https://apisandbox.iras.gov.sg/iras/sb/AISubmission/submit";
+              url = ConstValues.APIURLSANDBOX;
             }
             else 
             {
-              url = "https://apiservices.iras.gov.sg/iras/prod/AISubmission/submit";
+              url = ConstValues.APIURL;
             }
             // IRAS_API_URL, when set, replaces the address picked above.
             string urlsetting = Environment.GetEnvironmentVariable("IRAS_API_URL");
