@@ -369,7 +369,7 @@ namespace LorreRex
 
             IRASFile irasdatatemp = new IRASFile(recordtype);
             string recorddata = "";
-            string resultdata = "";
+            string headerline = "";
             Int32 noofrecord = 0;
 
             string jsondata = "";
@@ -380,8 +380,8 @@ namespace LorreRex
             using StreamReader inputStream = new StreamReader(orgsourcefile);
             recorddata = inputStream.ReadLine();
 
-            resultdata = recorddata;
-            outputlines.Add(resultdata);
+            headerline = recorddata;
+            outputlines.Add(headerline);
 
             while (recorddata != null)
             {
@@ -463,7 +463,7 @@ namespace LorreRex
                         // strings cannot both be stored.
                         returndata.Add(jsondatatemp, irasdata);                        
                         outputlines.Clear();
-                        outputlines.Add(resultdata);
+                        outputlines.Add(headerline);
                         irasdata = new IRASFile(recordtype);
                         // The new batch restarts at record 1 with only the header line. The
                         // continue skips the ReadLine below, so the same line that overflowed is
@@ -924,7 +924,7 @@ namespace LorreRex
        /**
         * This method will written the validation summary to log file based on the recordtype
         */
-       public static void DisplayTrailerInfo(String recordtype, IRASFile ir8afile)
+       public static void DisplayTrailerInfo(String recordtype, IRASFile irasfile)
        {
 
            switch (recordtype)
@@ -932,15 +932,15 @@ namespace LorreRex
                case "CurIR8A":
                case "SupIR8A":
                    WriteDebugLog("         --------------------- INCOME -------------------");
-                   WriteDebugLog("          Salary         : " + ComFunction.FormatDobuleToCurrency(ir8afile.IR8ASalary, 0));
-                   WriteDebugLog("          Bonus          : " + ComFunction.FormatDobuleToCurrency(ir8afile.IR8ABonus, 0));
-                   WriteDebugLog("          Director's Fee : " + ComFunction.FormatDobuleToCurrency(ir8afile.IR8ADirectorFees, 0));
-                   WriteDebugLog("          Others         : " + ComFunction.FormatDobuleToCurrency(ir8afile.IR8AOtherAmount, 0));
+                   WriteDebugLog("          Salary         : " + ComFunction.FormatDobuleToCurrency(irasfile.IR8ASalary, 0));
+                   WriteDebugLog("          Bonus          : " + ComFunction.FormatDobuleToCurrency(irasfile.IR8ABonus, 0));
+                   WriteDebugLog("          Director's Fee : " + ComFunction.FormatDobuleToCurrency(irasfile.IR8ADirectorFees, 0));
+                   WriteDebugLog("          Others         : " + ComFunction.FormatDobuleToCurrency(irasfile.IR8AOtherAmount, 0));
                    WriteDebugLog("");
                    WriteDebugLog("         --------------------- DEDUCTION -------------------");
-                   WriteDebugLog("          CPF/Designated Pension or Provident Fund : " + ComFunction.FormatDobuleToCurrency(ir8afile.IR8ACPF, 0));
-                   WriteDebugLog("          Donation                                 : " + ComFunction.FormatDobuleToCurrency(ir8afile.IR8ADonation, 0));
-                   WriteDebugLog("          MBMF                                     : " + ComFunction.FormatDobuleToCurrency(ir8afile.IR8AMBF, 0));
+                   WriteDebugLog("          CPF/Designated Pension or Provident Fund : " + ComFunction.FormatDobuleToCurrency(irasfile.IR8ACPF, 0));
+                   WriteDebugLog("          Donation                                 : " + ComFunction.FormatDobuleToCurrency(irasfile.IR8ADonation, 0));
+                   WriteDebugLog("          MBMF                                     : " + ComFunction.FormatDobuleToCurrency(irasfile.IR8AMBF, 0));
                    WriteDebugLog("");
                    break;
                case "IR8S":
@@ -948,8 +948,8 @@ namespace LorreRex
                case "A8A":
                    break;
                case "A8B":
-                   WriteDebugLog("          Total Gross Amount Of gains - S10(1)(b)  : " + ComFunction.FormatDobuleToCurrency(ir8afile.A8BTotalGainESOPAftAmt, 2));
-                   WriteDebugLog("          Total Gross Amount Of gains - S10(1)(g)  : " + ComFunction.FormatDobuleToCurrency(ir8afile.A8BTotalNotQuaExemESOPBefAmt, 2));
+                   WriteDebugLog("          Total Gross Amount Of gains - S10(1)(b)  : " + ComFunction.FormatDobuleToCurrency(irasfile.A8BTotalGainESOPAftAmt, 2));
+                   WriteDebugLog("          Total Gross Amount Of gains - S10(1)(g)  : " + ComFunction.FormatDobuleToCurrency(irasfile.A8BTotalNotQuaExemESOPBefAmt, 2));
                    WriteDebugLog("");
                    break;
            }
