@@ -102,7 +102,7 @@ namespace LorreRex
         /// Treats the amount as a whole number of minor units, e.g. 12345 with 2 decimals becomes
         /// 123.45 in the current culture's currency format.
         /// </summary>
-        public static string FormatDobuleToCurrency(double amount, int noofdecimal)
+        public static string FormatDoubleToCurrency(double amount, int noofdecimal)
         {
             if (noofdecimal != 0)
             {

@@ -21,7 +21,7 @@ namespace LorreRex
         static StreamWriter debugStream = null;
         static StreamWriter passListStream = null;
         static StreamWriter failListStream = null;
-        private static RemoteCertificateValidationCallback _validateservercerticate;
+        private static RemoteCertificateValidationCallback _validateservercertificate;
 
         /// <summary>
         /// Arguments by position are: directory, file name, record type, user id, user id type,
@@ -401,10 +401,10 @@ namespace LorreRex
                     // person identifier used in the pass and fail lists. A line shorter than 14
                     // characters throws here.
                     irasdata.PersonList.Add(recorddata.Substring(2, 12).Trim());
-                    //ConstuctIRASTrailer will update the trailer record and the calculation of number of record and income
+                    //ConstructIRASTrailer will update the trailer record and the calculation of number of record and income
                     if (recordtype == "CurIR8A" || recordtype == "SupIR8A" || recordtype == "A8B")
                     {
-                        string trailer = irasdata.ConstuctIRASTrailer(recordtype, recorddata, noofrecord);
+                        string trailer = irasdata.ConstructIRASTrailer(recordtype, recorddata, noofrecord);
                         outputlines.Add(trailer);
                     }
 
@@ -595,7 +595,7 @@ namespace LorreRex
         /**
          * This method will fill up the subsequenct trailer record based on sum of amounts 
          */
-        public static String ConstuctIRASTrailer(this IRASFile irastrailer, String recordtype, String line, Int32 noofrecord)
+        public static String ConstructIRASTrailer(this IRASFile irastrailer, String recordtype, String line, Int32 noofrecord)
         {
             StringBuilder bufTrailer = new StringBuilder();
 
@@ -932,15 +932,15 @@ namespace LorreRex
                case "CurIR8A":
                case "SupIR8A":
                    WriteDebugLog("         --------------------- INCOME -------------------");
-                   WriteDebugLog("          Salary         : " + ComFunction.FormatDobuleToCurrency(irasfile.IR8ASalary, 0));
-                   WriteDebugLog("          Bonus          : " + ComFunction.FormatDobuleToCurrency(irasfile.IR8ABonus, 0));
-                   WriteDebugLog("          Director's Fee : " + ComFunction.FormatDobuleToCurrency(irasfile.IR8ADirectorFees, 0));
-                   WriteDebugLog("          Others         : " + ComFunction.FormatDobuleToCurrency(irasfile.IR8AOtherAmount, 0));
+                   WriteDebugLog("          Salary         : " + ComFunction.FormatDoubleToCurrency(irasfile.IR8ASalary, 0));
+                   WriteDebugLog("          Bonus          : " + ComFunction.FormatDoubleToCurrency(irasfile.IR8ABonus, 0));
+                   WriteDebugLog("          Director's Fee : " + ComFunction.FormatDoubleToCurrency(irasfile.IR8ADirectorFees, 0));
+                   WriteDebugLog("          Others         : " + ComFunction.FormatDoubleToCurrency(irasfile.IR8AOtherAmount, 0));
                    WriteDebugLog("");
                    WriteDebugLog("         --------------------- DEDUCTION -------------------");
-                   WriteDebugLog("          CPF/Designated Pension or Provident Fund : " + ComFunction.FormatDobuleToCurrency(irasfile.IR8ACPF, 0));
-                   WriteDebugLog("          Donation                                 : " + ComFunction.FormatDobuleToCurrency(irasfile.IR8ADonation, 0));
-                   WriteDebugLog("          MBMF                                     : " + ComFunction.FormatDobuleToCurrency(irasfile.IR8AMBF, 0));
+                   WriteDebugLog("          CPF/Designated Pension or Provident Fund : " + ComFunction.FormatDoubleToCurrency(irasfile.IR8ACPF, 0));
+                   WriteDebugLog("          Donation                                 : " + ComFunction.FormatDoubleToCurrency(irasfile.IR8ADonation, 0));
+                   WriteDebugLog("          MBMF                                     : " + ComFunction.FormatDoubleToCurrency(irasfile.IR8AMBF, 0));
                    WriteDebugLog("");
                    break;
                case "IR8S":
@@ -948,8 +948,8 @@ namespace LorreRex
                case "A8A":
                    break;
                case "A8B":
-                   WriteDebugLog("          Total Gross Amount Of gains - S10(1)(b)  : " + ComFunction.FormatDobuleToCurrency(irasfile.A8BTotalGainESOPAftAmt, 2));
-                   WriteDebugLog("          Total Gross Amount Of gains - S10(1)(g)  : " + ComFunction.FormatDobuleToCurrency(irasfile.A8BTotalNotQuaExemESOPBefAmt, 2));
+                   WriteDebugLog("          Total Gross Amount Of gains - S10(1)(b)  : " + ComFunction.FormatDoubleToCurrency(irasfile.A8BTotalGainESOPAftAmt, 2));
+                   WriteDebugLog("          Total Gross Amount Of gains - S10(1)(g)  : " + ComFunction.FormatDoubleToCurrency(irasfile.A8BTotalNotQuaExemESOPBefAmt, 2));
                    WriteDebugLog("");
                    break;
            }

@@ -33,14 +33,14 @@ namespace LorreRex.Tests
         public void TrailersSumTheRecordsAtTheirPositions()
         {
             IRASFile ir8a = new IRASFile(ConstValues.CurIR8A);
-            ir8a.ConstuctIRASTrailer(ConstValues.CurIR8A, JobTests.IR8A("S1234567D", "00000300{"), 1);
-            string trailer = ir8a.ConstuctIRASTrailer(ConstValues.CurIR8A, JobTests.IR8A("S7654321E", "00000450{"), 2);
+            ir8a.ConstructIRASTrailer(ConstValues.CurIR8A, JobTests.IR8A("S1234567D", "00000300{"), 1);
+            string trailer = ir8a.ConstructIRASTrailer(ConstValues.CurIR8A, JobTests.IR8A("S7654321E", "00000450{"), 2);
 
             Assert.Equal(1200, trailer.Length);
             Assert.Equal("2     ", trailer.Substring(1, 6));
             Assert.Equal("00000000750{", trailer.Substring(19, 12));
 
-            string a8bTrailer = new IRASFile(ConstValues.A8B).ConstuctIRASTrailer(ConstValues.A8B, JobTests.A8B("S1234567D"), 1);
+            string a8bTrailer = new IRASFile(ConstValues.A8B).ConstructIRASTrailer(ConstValues.A8B, JobTests.A8B("S1234567D"), 1);
 
             Assert.Equal(9300, a8bTrailer.Length);
             Assert.Equal("0000000000070{", a8bTrailer.Substring(357, 14));
