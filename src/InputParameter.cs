@@ -170,7 +170,7 @@ namespace LorreRex
         public List<WarnErrorOutput> warnings { get; set; }
     }
     /// <summary>
-    /// Property names match the JSON response fields so deserialization can fill them.
+    /// Property names follow the JSON response fields that DecodeJsonResponse reads.
     /// </summary>
     public class ResponseParameter
     {

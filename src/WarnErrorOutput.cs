@@ -1,8 +1,8 @@
 namespace LorreRex
 {
     /// <summary>
-    /// Holds one warning or error entry; camelCase property names presumably match the JSON fields
-    /// for Newtonsoft.Json binding, so renaming them would break deserialization.
+    /// Holds one warning or error entry; the camelCase property names follow the JSON fields that
+    /// GetResponseError reads.
     /// </summary>
     public class WarnErrorOutput
     {
